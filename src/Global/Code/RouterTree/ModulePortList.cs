@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace torneTec.HostCoreServer.HWSystem.Frame
+{
+    [Serializable]
+    internal class ModulePortList<T> : List<IModulePort> where T : ModulePort
+    {
+
+    }
+}
