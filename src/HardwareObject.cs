@@ -179,7 +179,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
                     return Topology.TaskExecutor;
                 }
 
-                return new CyclicTaskExecutor(null);
+                return new CyclicTaskExecutor((Topology)null);
             }
         }
 

@@ -4,11 +4,6 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 {
     internal delegate bool CompareSignalType(ISignal signal, string[] signalTypes);
 
-    internal enum ConfigurationUpdateOnTopology
-    {
-        None, Yes, No
-    }
-
     [Flags] 
     internal enum GenericFlags
     {

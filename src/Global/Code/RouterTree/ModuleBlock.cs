@@ -347,7 +347,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
             {
                 return;
             }
-            foreach (var sc in module.Channels)
+            foreach (HWChannel sc in module.Channels)
             {
                 var channel = new ModuleChannel(this, sc.ChannelNo, sc.RelativeSlot);
                 AddChannel(channel);
@@ -358,7 +358,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         private void CreateModulePorts(ModuleChannel parent, HWChannel scChannel)
         {
             var createIndex = 1;
-            foreach (var configSignal in scChannel.Signals)
+            foreach (HWSignal configSignal in scChannel.Signals)
             {
                 var port = new ModulePort(this, configSignal, parent.ConfigData, createIndex);
                 createIndex++;
@@ -369,7 +369,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         private void CreateModuleRelatedPorts(HWModule module)
         {
             var createIndex = 1;
-            foreach (var configSignal in module.ModuleSpecificSignals)
+            foreach (HWSignal configSignal in module.ModuleSpecificSignals)
             {
                 var port = new ModulePort(this, configSignal, data, createIndex);
                 createIndex++;
