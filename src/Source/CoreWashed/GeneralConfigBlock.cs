@@ -95,10 +95,12 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
         public void ReadConfiguration()
         {
+            Run("Read.Configuration");
         }
 
         public void WriteConfiguration()
         {
+            Run("Write.Configuration");
         }
 
         bool ICoreGeneralConfigBlock.PluginMissing

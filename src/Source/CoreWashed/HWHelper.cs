@@ -73,7 +73,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
         public void SaveTopology(string filename)
         {
-            throw new Exception("The method or operation is not implemented.");
+            this.serSlave.SaveTopology(filename);
         }
 
         #endregion
@@ -114,7 +114,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
                     this.migrateHtfFile = filename;
                 }
 
-                return null;
+                return CreatorFactory.GetSerializer.GetDeserializer("RapidPro").Deserialize(filename);
             }
 
             internal void SaveTopology(string tempFileName)

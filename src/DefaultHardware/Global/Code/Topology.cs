@@ -159,6 +159,16 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         /// </summary>
         public void WriteMountingParameters()
         {
+            lock (SyncRoot)
+            {
+                foreach (var moduleType in new[] { "PS", "SC" })
+                {
+                    foreach (HWModule module in GetElements(moduleType))
+                    {
+                        module.WriteMountingParameters();
+                    }
+                }
+            }
         }
 
         public void ReadMountingParameters()
@@ -334,6 +344,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         {
             foreach (var device in hwObjects.Values)
             {
+                device.Run("Init.VersionCompare");
             }
         }
 

@@ -12,6 +12,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         private INode data;
         private IDictionary<string, object> inventoryData;
         private readonly ModulePosition mPos;
+        private readonly HWModule hwModule;
         private ICollection<ITask> tasks;
         private INode topologyData;
 
@@ -29,6 +30,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         internal ModuleBlock(HWModule hwObject)
         {
             mPos = hwObject.ModulePosition;
+            hwModule = hwObject;
             topologyData = hwObject.Properties;
             inventoryData = hwObject.InventoryData;
             data = Topology.NodeCreator.CreateNode(hwObject.DefaultName);
@@ -221,6 +223,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         /// </summary>
         public void ReadConfiguration()
         {
+            Run("Read.Configuration");
         }
 
 
@@ -286,6 +289,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         /// </summary>
         public void WriteConfiguration()
         {
+            Run("Write.Configuration");
         }
 
         #region ICoreConfigBlock Members
@@ -296,6 +300,11 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
         #endregion
 
+
+        internal HWModule HWModule
+        {
+            get { return hwModule; }
+        }
 
         internal void AddChannelPort(ModulePort port)
         {

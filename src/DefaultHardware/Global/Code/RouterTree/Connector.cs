@@ -130,7 +130,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
                 {
                     inventory.Add(entry.Key, entry.Value);
                 }
-                new ConnectorPin(con, pin.Name, pin.Pin, inventory);
+                con.AddSignal(new ConnectorPin(con, pin.Name, pin.Pin, inventory));
             }
             return con;
         }

@@ -107,6 +107,14 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
         IHWSignal GetHWSignal(SignalPosition position)
         {
+            var helper = new FindSignalHelper(position.Slot, position.SlotPinNumber);
+            foreach (HWSignal signal in module.HWModule.Signals)
+            {
+                if (helper.SignalComparer(signal))
+                {
+                    return signal;
+                }
+            }
             return null;
         }
 

@@ -36,7 +36,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
         public ICollection<IIOComponent> SubComponents
         {
-            get { throw new Exception("The method or operation is not implemented."); }
+            get { return components.AsReadOnly(); }
         }
 
         public string TypeName

@@ -23,6 +23,18 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         internal ComputationNode(IIONodeMemento memento, Topology topology)
             : base(memento, topology)
         {
+            foreach (IIOComponentMemento component in memento.Components)
+            {
+                IIOChannelCreator copiedComponent = this.AddComponent().GetChannelCreator();
+                foreach (IIOChannelMemento channel in component.Channels)
+                {
+                    IIOSignalCreator copiedChannel = copiedComponent.AddChannel(channel.ChannelNumber).GetSignalCreator();
+                    foreach (IIOSignalMemento signal in channel.Signals)
+                    {
+                        copiedChannel.AddSignal(signal.Name, new SignalPosition(0, signal.Pin.PinNumber, signal.Pin.Type));
+                    }
+                }
+            }
         }
 
         internal ComputationNode(string name,

@@ -35,6 +35,11 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
                     if (this.parentModule.Topology != null)
                     {
                         ModuleBlock moduleBlock = ((HWModule)this.Parent).ConfigElement as ModuleBlock;
+                        IModulePort port = moduleBlock != null ? moduleBlock.GetModulePort(this.signalPosition) : null;
+                        if (port != null)
+                        {
+                            return port.Name;
+                        }
                     }
                     return "";
                 }
