@@ -26,7 +26,7 @@ namespace torneTec.HostCoreServer.HWSystem.Tests
             var module = builder.CreateHWModule("SC", null, ModulePosition);
             var rack = builder.CreateRack("Rack", RackPosition, null);
 
-            Assert.Equal(new IHardwareObject[] { topology, rack, module, connector, node }, topology.GetElements(null));
+            Assert.True(new IHardwareObject[] { topology, rack, module, connector, node }.SequenceEqual(topology.GetElements(null)));
             Assert.Same(module, topology.GetElements("SC").Single());
             Assert.Same(connector, topology.GetHWObject(new ModulePosition(1, 1, 0, 0, 3, 0, "CON")));
             Assert.Throws<ArgumentException>(() => builder.CreateHWModule("PS", null, new ModulePosition(1, 1, 0, 0, 2, 1234, "PS")));
