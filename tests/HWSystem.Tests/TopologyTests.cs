@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using torneTec.HostCoreServer.HWSystem.Frame;
 using torneTec.HostCoreServer.HWSystem.Frame.Builder;
@@ -25,8 +26,13 @@ namespace torneTec.HostCoreServer.HWSystem.Tests
             var connector = builder.CreateConnector("CON", ConnectorPosition, null);
             var module = builder.CreateHWModule("SC", null, ModulePosition);
             var rack = builder.CreateRack("Rack", RackPosition, null);
+            var board = builder.CreateBoard("Board", new ModulePosition(1, 1, 0, 1, 0, 0, "Board"), null);
+            var fan = (HardwareObject)builder.CreateHardwareObject("Fan", new ModulePosition(1, 1, 0, 1, 1, 0, "FAN"), null,
+                new Dictionary<string, object> { { "Speed", 3 } });
+            var sensor = builder.CreateHardwareObject("Sensor", new ModulePosition(1, 1, 0, 1, 2, 0, "SEN"), null);
 
-            Assert.True(new IHardwareObject[] { topology, rack, module, connector, node }.SequenceEqual(topology.GetElements(null)));
+            Assert.True(new IHardwareObject[] { topology, rack, module, connector, node, board, fan, sensor }.SequenceEqual(topology.GetElements(null)));
+            Assert.Equal(3, fan.GetInventoryData("Speed"));
             Assert.Same(module, topology.GetElements("SC").Single());
             Assert.Same(connector, topology.GetHWObject(new ModulePosition(1, 1, 0, 0, 3, 0, "CON")));
             Assert.Throws<ArgumentException>(() => builder.CreateHWModule("PS", null, new ModulePosition(1, 1, 0, 0, 2, 1234, "PS")));
