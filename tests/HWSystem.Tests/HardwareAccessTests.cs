@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using torneTec.HostCoreServer.HWSystem.Frame;
 using torneTec.HostCoreServer.HWSystem.Frame.Builder;
@@ -50,6 +52,28 @@ namespace torneTec.HostCoreServer.HWSystem.Tests
 
             Assert.False(topology.Online);
             Assert.Equal(runs, TaskLog.Count("Test.Online"));
+
+            topology.HardwareAccess = new HardwareAccessStub();
+            Assert.True(topology.Online);
+        }
+
+        [Fact]
+        public void FailedConfigurationTasksReachTheirCaller()
+        {
+            var builder = new TopologyBuilder();
+            builder.CreateTopology("System");
+            var board = (HardwareObject)builder.CreateBoard("Board", new ModulePosition(1, 1, 0, 1, 0, TestPluginLoader.Failing, "Board"), null);
+            var sc = (HWModule)builder.CreateHWModule("SC", null, new ModulePosition(1, 1, 0, 0, 2, TestPluginLoader.Failing, "SC"));
+            var log = new StringWriter();
+            var listener = new TextWriterTraceListener(log);
+            Trace.Listeners.Add(listener);
+            var boardBlock = (IHardwareConfig)board.ConfigElement;
+            Trace.Listeners.Remove(listener);
+            listener.Flush();
+
+            Assert.Contains("Error while executing task Init.Configuration", log.ToString());
+            Assert.Throws<InvalidOperationException>(() => boardBlock.WriteConfiguration());
+            Assert.Throws<InvalidOperationException>(() => ((IHardwareConfig)sc.ConfigElement).ReadConfiguration());
         }
     }
 }

@@ -16,6 +16,9 @@ namespace torneTec.HostCoreServer.HWSystem.Tests
     {
         public const uint Reserved = 4711;
 
+        /// <summary>Objects of this DS number get configuration tasks that fail.</summary>
+        public const uint Failing = 4712;
+
         private static readonly string[] Recorded =
         {
             "Init.SetVersion", "Init.Routing", "Read.Mounting", "Write.Mounting", "Read.Configuration", "Write.Configuration"
@@ -29,6 +32,10 @@ namespace torneTec.HostCoreServer.HWSystem.Tests
                 tasks.AddRange(Recorded.Select(name => new RecordingTask(name, position.ModuleType)));
                 tasks.AddRange(new ITask[] { new ParameterTask(), new VersionCompareTask(), new EventsTask(),
                     new CyclicTask("Test.Cyclic", 3), new CyclicTask("Test.Endless", int.MaxValue), new OnlineTask() });
+            }
+            if (position.DSNumber == Failing)
+            {
+                tasks.AddRange(new[] { "Init.Configuration", "Read.Configuration", "Write.Configuration" }.Select(name => new FailingTask(name)));
             }
             return tasks;
         }
@@ -86,6 +93,23 @@ namespace torneTec.HostCoreServer.HWSystem.Tests
         {
             TaskLog.Add(fullName + " " + moduleType);
             return false;
+        }
+    }
+
+    public class FailingTask : TestTask
+    {
+        private readonly string fullName;
+
+        public FailingTask(string fullName)
+        {
+            this.fullName = fullName;
+        }
+
+        public override string FullName => fullName;
+
+        public override bool Execute()
+        {
+            throw new InvalidOperationException(fullName + " failed");
         }
     }
 

@@ -158,6 +158,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
@@ -212,6 +213,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {

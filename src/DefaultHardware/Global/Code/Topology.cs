@@ -255,7 +255,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
             }
             set
             {
-                if (hardwareAccess == null)
+                if (hardwareAccess == null || hardwareAccess == DefaultHardwareAccess.Instance)
                 {
                     hardwareAccess = value;
                     hardwareAccess.Disconnected += hardwareAccess_Disconnected;

@@ -261,6 +261,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
