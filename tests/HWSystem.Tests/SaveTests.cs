@@ -51,6 +51,8 @@ namespace torneTec.HostCoreServer.HWSystem.Tests
             Assert.Equal("Bench 8", ((Topology)read).Name);
             helper.SaveTopology(Path.Combine(folder, "saved.htf"));
             Assert.Equal("Bench 8", File.ReadAllText(Path.Combine(folder, "saved.htf")));
+            topology.HWSystem.SaveTopology(Path.Combine(folder, "own.htf"));
+            Assert.Equal("Bench 7", File.ReadAllText(Path.Combine(folder, "own.htf")));
             Directory.Delete(folder, true);
         }
     }

@@ -34,6 +34,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
         internal HWHelper(Topology topology)
         {
+            serSlave = new SerializationSlave(this);
             if (topology != null)
             {
                 this.topology = topology;
