@@ -30,6 +30,9 @@ namespace torneTec.HostCoreServer.HWSystem.Tests
             var port = (ModulePort)block.GetModulePort(first.SignalPosition);
             Assert.Same(port, block.Channels[0].ModulePorts.Single());
             Assert.Same(first, port.GetHWSignals().Single());
+            var helper = new FindSignalHelper(5, 1);
+            new FindSignalHelper(5, 2);
+            Assert.True(helper.SignalComparer((HWSignal)first));
             Assert.Equal("Port 1", first.Name);
             Assert.Equal(SignalDirection.Bidirectional, port.Direction);
             var inputPort = (ModulePort)block.GetModulePort(input.SignalPosition);

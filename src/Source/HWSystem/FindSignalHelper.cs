@@ -2,8 +2,8 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 {
     internal struct FindSignalHelper
     {
-        static uint slot;
-        static uint slotPinNo;
+        uint slot;
+        uint slotPinNo;
 
         public FindSignalHelper(uint aSlot, uint slotPinNumber)
         {
