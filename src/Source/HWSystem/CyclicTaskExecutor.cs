@@ -99,9 +99,9 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
             get
             {
                 bool ret = false;
-                if (this.topology != null)
+                if (this.Topology != null)
                 {
-                    ret = topology.HardwareAccess.HardwareAccessDenied;
+                    ret = Topology.HardwareAccess.HardwareAccessDenied;
                 }
 
                 return ret;
