@@ -477,7 +477,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
                 parameters.Add("HardwareObject", this);
             }
 
-            topology.TaskExecutor.Execute(GetTask(taskName), parameters);
+            TaskExecutor.Execute(GetTask(taskName), parameters);
             FireTopologyChangedEvent(taskName);
         }
 
@@ -487,7 +487,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         /// <param name="taskName"></param>
         public void Stop(string taskName)
         {
-            topology.TaskExecutor.Stop(taskName);
+            TaskExecutor.Stop(taskName);
         }
 
         /// <summary>

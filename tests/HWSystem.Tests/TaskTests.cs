@@ -23,7 +23,9 @@ namespace torneTec.HostCoreServer.HWSystem.Tests
 
             module.Run("Test.Parameter", new Dictionary<string, object> { { "Value", 42 } });
             module.Run("Test.Parameter", new Dictionary<string, object>());
-            Assert.Equal(new[] { "Test.Parameter 42" }, TaskLog.Entries);
+            var loose = new HardwareObject("Loose", new ModulePosition(1, 1, 0, 0, 9, Reserved, "Board"), null, null);
+            loose.Run("Test.Parameter", new Dictionary<string, object> { { "Value", 7 } });
+            Assert.Equal(new[] { "Test.Parameter 42", "Test.Parameter 7" }, TaskLog.Entries);
             Assert.Null(ParameterTask.LastRun.Value);
 
             Assert.Null(module.ExistingBlock);
