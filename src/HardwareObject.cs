@@ -385,7 +385,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         /// <result>The diagnosis handler helper of the hardware object.</result>
         public IDiagnosisHelper DiagnoseHelper
         {
-            get { return topology.DiagnosisHandler.GetModuleHandler(this); }
+            get { return topology?.DiagnosisHandler.GetModuleHandler(this); }
         }
 
         /// <summary>
@@ -602,8 +602,9 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
                         Logger.WarnFormat("Cannot execute task {0} for {1}", task.FullName, position);
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Logger.Error("Error while executing task " + task.FullName, ex);
                 }
                 finally
                 {

@@ -154,8 +154,11 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
                         }
                     }
 
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        this.logger.Error("Error while executing task " + copy[i].FullName, ex);
+                        tasks100ms.Remove(copy[i]);
+                        PostRun(copy[i]);
                     }
                 }
             }

@@ -36,7 +36,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
                 return 0;
             }
 
-            return String.Compare(x.ModuleType, y.ModuleType);
+            return String.Compare(x.ModuleType == "SC" ? "PS" : x.ModuleType, y.ModuleType == "SC" ? "PS" : y.ModuleType);
         }
 
         #endregion

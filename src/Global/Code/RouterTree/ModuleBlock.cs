@@ -156,7 +156,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return mPos.GetHashCode();
         }
 
 
