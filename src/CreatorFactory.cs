@@ -13,9 +13,9 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
     static CreatorFactory()
     {
-      CreatorFactory.pluginCreator = (IPluginLoaderCreator) new CreatorFactory.PluginLoaderCreator();
-      CreatorFactory.nodeCreator = (INodeCreatorFactory) new CreatorFactory.NodeCreatorFactory();
-      CreatorFactory.serializerCreator = (ISerializerFactory) new CreatorFactory.SerializerFactory();
+      CreatorFactory.pluginCreator = new CreatorFactory.PluginLoaderCreator();
+      CreatorFactory.nodeCreator = new CreatorFactory.NodeCreatorFactory();
+      CreatorFactory.serializerCreator = new CreatorFactory.SerializerFactory();
       CreatorFactory.diagnosisCreator = new CreatorFactory.DiagnosisHandlerFactory();
     }
 
@@ -37,13 +37,13 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
       public IPluginLoader GetPluginLoader(string system)
       {
         if (string.IsNullOrEmpty(system))
-          return (IPluginLoader) DefaultPluginLoader.Instance;
+          return DefaultPluginLoader.Instance;
         IPluginLoader pluginLoader;
         if (!this.loaders.TryGetValue(system, out pluginLoader))
         {
           try
           {
-            pluginLoader = AssemblyLoader.CreateObjectHavingAttribute<IPluginLoader>((Attribute) new PluginLoaderAttribute(system));
+            pluginLoader = AssemblyLoader.CreateObjectHavingAttribute<IPluginLoader>(new PluginLoaderAttribute(system));
           }
           catch
           {
@@ -52,7 +52,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
             this.loaders.Add(system, pluginLoader);
         }
         if (pluginLoader == null)
-          pluginLoader = (IPluginLoader) DefaultPluginLoader.Instance;
+          pluginLoader = DefaultPluginLoader.Instance;
         return pluginLoader;
       }
     }
@@ -66,12 +66,12 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         torneTec.HostCoreServer.HWSystem.Frame.Builder.INodeCreator nodeCreator;
         if (!this.loaders.TryGetValue(system, out nodeCreator))
         {
-          nodeCreator = AssemblyLoader.CreateObjectHavingAttribute<torneTec.HostCoreServer.HWSystem.Frame.Builder.INodeCreator>((Attribute) new DataStorageAttribute(system));
+          nodeCreator = AssemblyLoader.CreateObjectHavingAttribute<torneTec.HostCoreServer.HWSystem.Frame.Builder.INodeCreator>(new DataStorageAttribute(system));
           if (nodeCreator != null)
             this.loaders.Add(system, nodeCreator);
         }
         if (nodeCreator == null)
-          nodeCreator = (torneTec.HostCoreServer.HWSystem.Frame.Builder.INodeCreator) DefaultNodeCreator.Instance;
+          nodeCreator = DefaultNodeCreator.Instance;
         return nodeCreator;
       }
     }
@@ -80,12 +80,12 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
     {
       public IDiagnosisHandler GetDiagnosisHandler(string system, ITopology topology)
       {
-        IDiagnosisHandler diagnosisHandler = AssemblyLoader.CreateObjectHavingAttribute<IDiagnosisHandler>((Attribute) new DiagnoseHandlerAttribute(system), new object[1]
+        IDiagnosisHandler diagnosisHandler = AssemblyLoader.CreateObjectHavingAttribute<IDiagnosisHandler>(new DiagnoseHandlerAttribute(system), new object[1]
         {
-          (object) topology
+          topology
         });
         if (diagnosisHandler == null)
-          diagnosisHandler = (IDiagnosisHandler) DefaultDiagnosisHandler.Instance;
+          diagnosisHandler = DefaultDiagnosisHandler.Instance;
         return diagnosisHandler;
       }
     }
@@ -98,17 +98,17 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
       {
         ISerializer serializer;
         if (!this.loaders.TryGetValue(system, out serializer))
-          serializer = AssemblyLoader.CreateObjectHavingAttribute<ISerializer>((Attribute) new SerializerAttribute(system));
+          serializer = AssemblyLoader.CreateObjectHavingAttribute<ISerializer>(new SerializerAttribute(system));
         if (serializer == null)
-          serializer = (ISerializer) DefaultSerializer.Instance;
+          serializer = DefaultSerializer.Instance;
         return serializer;
       }
 
       public IDeserializer GetDeserializer(string system)
       {
-        IDeserializer deserializer = AssemblyLoader.CreateObjectHavingAttribute<IDeserializer>((Attribute) new SerializerAttribute(system));
+        IDeserializer deserializer = AssemblyLoader.CreateObjectHavingAttribute<IDeserializer>(new SerializerAttribute(system));
         if (deserializer == null)
-          deserializer = (IDeserializer) DefaultDeserializer.Instance;
+          deserializer = DefaultDeserializer.Instance;
         return deserializer;
       }
     }
@@ -127,7 +127,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
     public ICollection<torneTec.HostCoreServer.HWSystem.Frame.Plugins.ITask> GetPlugin(
       ModulePosition position)
     {
-      return (ICollection<torneTec.HostCoreServer.HWSystem.Frame.Plugins.ITask>) new List<torneTec.HostCoreServer.HWSystem.Frame.Plugins.ITask>(0);
+      return new List<torneTec.HostCoreServer.HWSystem.Frame.Plugins.ITask>(0);
     }
 
     public bool IsPluginInstalled(ModulePosition position) => false;
@@ -143,10 +143,10 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
     internal static torneTec.HostCoreServer.HWSystem.Frame.Builder.INodeCreator Instance
     {
-      get => (torneTec.HostCoreServer.HWSystem.Frame.Builder.INodeCreator) DefaultNodeCreator.instance;
+      get => DefaultNodeCreator.instance;
     }
 
-    public INode CreateNode(string name) => (INode) new DefaultNode();
+    public INode CreateNode(string name) => new DefaultNode();
   }
 
   internal class DefaultDiagnosisHandler : IDiagnosisHandler
@@ -161,7 +161,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
     public IDiagnosisHelper GetModuleHandler(IHardwareObject module)
     {
-      return (IDiagnosisHelper) DefaultDiagnosisHandler.DefaultDiagnosisHelper.Instance;
+      return DefaultDiagnosisHandler.DefaultDiagnosisHelper.Instance;
     }
 
     public void Init()
@@ -182,7 +182,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
     private class DefaultDiagnosisHelper : IDiagnosisHelper
     {
       private static readonly DefaultDiagnosisHandler.DefaultDiagnosisHelper instance = new DefaultDiagnosisHandler.DefaultDiagnosisHelper();
-      private static IDiagnosisInfo diagnosisInfo = (IDiagnosisInfo) new DefaultDiagnosisHandler.DefaultDiagnosisInfo();
+      private static IDiagnosisInfo diagnosisInfo = new DefaultDiagnosisHandler.DefaultDiagnosisInfo();
 
       private DefaultDiagnosisHelper()
       {
@@ -199,7 +199,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
       public ICollection<IDiagnosticEntry> GetDiagnosticEntries(uint channelNo)
       {
-        return (ICollection<IDiagnosticEntry>) new IDiagnosticEntry[0];
+        return new IDiagnosticEntry[0];
       }
 
       public void ClearDiagnosisEntries()
@@ -230,7 +230,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
     internal static DefaultHardwareAccess Instance
     {
-      get => (DefaultHardwareAccess) DefaultHardwareAccess.instance;
+      get => DefaultHardwareAccess.instance;
     }
 
     public void ReadFromHardware(IHWObjectConfiguration b, IHardwareDescription memory)
@@ -302,25 +302,25 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
   internal class DefaultNode : INode
   {
-    public INode AddNode(string name) => (INode) new DefaultNode();
+    public INode AddNode(string name) => new DefaultNode();
 
-    public IValue AddValue(string name, object value) => (IValue) new DefaultValue();
+    public IValue AddValue(string name, object value) => new DefaultValue();
 
-    public INode GetNode(string name) => (INode) new DefaultNode();
+    public INode GetNode(string name) => new DefaultNode();
 
     public bool TryGetNode(string path, out INode node)
     {
-      node = (INode) null;
+      node = null;
       return false;
     }
 
     public bool Contains(string path) => false;
 
-    public IValue GetValue(string name) => (IValue) (DefaultValue) null;
+    public IValue GetValue(string name) => null;
 
     public bool TryGetValue(string path, out IValue node)
     {
-      node = (IValue) null;
+      node = null;
       return false;
     }
 
@@ -334,44 +334,44 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
     public string Name => this.ToString();
 
-    public INode AddVersionNode(string name, int version, string migrater) => (INode) new DefaultNode();
+    public INode AddVersionNode(string name, int version, string migrater) => new DefaultNode();
 
-    public IValue AddValue(string name, object value, string unit) => (IValue) new DefaultValue();
+    public IValue AddValue(string name, object value, string unit) => new DefaultValue();
 
     public IValue AddValue(string name, object value, string unit, bool readOnly)
     {
-      return (IValue) new DefaultValue();
+      return new DefaultValue();
     }
 
-    public IValue AddValue(string name, object value, bool readOnly) => (IValue) new DefaultValue();
+    public IValue AddValue(string name, object value, bool readOnly) => new DefaultValue();
 
-    public IList<IValue> GetValues(string path) => (IList<IValue>) new IValue[0];
+    public IList<IValue> GetValues(string path) => new IValue[0];
 
     public IValue AddOrUpdateValue(string name, object value, bool readOnly)
     {
-      return (IValue) new DefaultValue();
+      return new DefaultValue();
     }
 
     public IValue AddOrUpdateValue(string name, object value, string unit, bool readOnly)
     {
-      return (IValue) new DefaultValue();
+      return new DefaultValue();
     }
 
     public IValue AddOrUpdateValue(string name, object value, string unit)
     {
-      return (IValue) new DefaultValue();
+      return new DefaultValue();
     }
 
-    public IValue AddOrUpdateValue(string name, object value) => (IValue) new DefaultValue();
+    public IValue AddOrUpdateValue(string name, object value) => new DefaultValue();
 
-    public ICollection<INode> Nodes => (ICollection<INode>) new INode[0];
+    public ICollection<INode> Nodes => new INode[0];
 
-    public ICollection<IValue> Values => (ICollection<IValue>) new IValue[0];
+    public ICollection<IValue> Values => new IValue[0];
   }
 
   internal class DefaultValue : IValue
   {
-    public object Value => (object) null;
+    public object Value => null;
 
     public string Name => this.ToString();
 
@@ -383,7 +383,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
     public IHardwareDescription HardwareDescription
     {
-      get => (IHardwareDescription) null;
+      get => null;
       set
       {
       }
@@ -421,8 +421,8 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
     internal static DefaultDeserializer Instance => DefaultDeserializer.instance;
 
-    ITopology IDeserializer.Deserialize(Stream stream) => (ITopology) null;
+    ITopology IDeserializer.Deserialize(Stream stream) => null;
 
-    ITopology IDeserializer.Deserialize(string filename) => (ITopology) null;
+    ITopology IDeserializer.Deserialize(string filename) => null;
   }
 }

@@ -652,7 +652,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         {
             foreach (IInternalSignal signal in SignalPins)
             {
-                if ((object) ((ISignal) signal).Pin == (object) position)
+                if (signal.Pin == position)
                 {
                     return signal;
                 }

@@ -170,7 +170,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         {
             foreach (IInternalSignal signal in completePins.Values)
             {
-                foreach (ISignal connectedSignal in ((ISignal)signal).Connected)
+                foreach (ISignal connectedSignal in signal.Connected)
                 {
                     ((IInternalSignal)connectedSignal).ClearConnected();
                 }

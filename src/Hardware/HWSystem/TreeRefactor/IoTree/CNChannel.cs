@@ -49,12 +49,12 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
         public IIOSignal AddSignal(SignalPosition position)
         {
-            return AddSignal(position, (IDictionary<string, object>)null);
+            return AddSignal(position, null);
         }
 
         public IIOSignal AddSignal(string name, SignalPosition position)
         {
-            return AddSignal(name, position, (IDictionary<string, object>)null);
+            return AddSignal(name, position, null);
         }
 
         public IIOSignal AddSignal(SignalPosition position, IDictionary<string, object> inventoryData)

@@ -101,7 +101,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
         public IHWSignal AddSignal(SignalPosition position)
         {
-            return AddSignal(position, (IDictionary<string, object>)null);
+            return AddSignal(position, null);
         }
 
         public void AddSignal(IHWSignal signal)

@@ -212,7 +212,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
             {
                 oldLen = channels.Length;
             }
-            HWChannel channel = new HWChannel(channelNo, slot, this, (uint)0);
+            HWChannel channel = new HWChannel(channelNo, slot, this, 0);
             Array.Resize<HWChannel>(ref this.channels, oldLen + 1);
             this.channels[oldLen] = channel;
             return channel;
@@ -220,12 +220,12 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
         public IHWSignal AddSignal(SignalPosition position)
         {
-            return AddSignal(position, (IDictionary<string, object>)null);
+            return AddSignal(position, null);
         }
 
         public IHWSignal AddSignal(SignalPosition position, IDictionary<string, object> inventoryData)
         {
-            HWSignal signal = new HWSignal(this, position, (uint)0, inventoryData);
+            HWSignal signal = new HWSignal(this, position, 0, inventoryData);
             this.completePins.Add(signal.Pin, signal);
             return signal;
         }
@@ -235,7 +235,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
         public void AddSignal(IHWSignal signal)
         {
-            this.completePins.Add((signal as ISignal).Pin, signal as ISignal);
+            this.completePins.Add(signal.Pin, signal);
         }
 
         #region IMountingHWAccess メンバ
