@@ -117,7 +117,6 @@ namespace torneTec.HostCoreServer.HWSystem.Frame.Builder
         /// <returns>A <see cref="IHardwareObject"/> instance.</returns>
         public IHardwareObject CreateHardwareObject(string name, ModulePosition position, INode data, IDictionary<string, object> inventoryData)
         {
-            var memento = new HWMemento(name, this.system, position, inventoryData, data);
             return new HardwareObject(name, position, data, topology, inventoryData);
         }
 

@@ -44,8 +44,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         internal static bool PreExecute(ITask t, IDictionary<string, object> parameters)
         {
             RemoveDefaultHardwareAccess(parameters);
-            bool ret = PropertySetter.Set(t, parameters);
-            return ret;
+            return PropertySetter.Set(t, parameters);
         }
 
         internal void Stop(Type type)
@@ -188,9 +187,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
             RemoveDefaultHardwareAccess(parameters);
 
-            bool ret = PreExecute(t, parameters);
-
-            return ret;
+            return PreExecute(t, parameters);
         }
 
         private static void RemoveDefaultHardwareAccess(IDictionary<string, object> parameters)
@@ -281,7 +278,6 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
 
         private static void SetNull(ITask task)
         {
-            Dictionary<string, PropertyInfo> publicPropertyParameters = new Dictionary<string, PropertyInfo>();
             PropertyInfo[] publicProps = task.GetType().GetProperties();
 
             foreach (PropertyInfo prop in publicProps)

@@ -184,7 +184,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
                      //Iterate over signals of the channel
                      foreach (IIOSignal signal in channel.Signals) {
                         //Add signals to cloned channel
-                        IIOSignal clonedSignal = copiedChannel.GetSignalCreator().AddSignal(
+                        copiedChannel.GetSignalCreator().AddSignal(
                                                                 signal.Name,                               //Name of signal
                                                                 new SignalPosition(
                                                                     0,                                     //Slot of signal

@@ -61,8 +61,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
         {
             get
             {
-                ISignal[] result = this.connectedSignals.ToArray();
-                return result;
+                return this.connectedSignals.ToArray();
             }
         }
 
