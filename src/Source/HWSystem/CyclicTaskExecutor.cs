@@ -12,7 +12,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
     internal class CyclicTaskExecutor
     {
         private readonly HWHelper hwSystem;
-        readonly int hundredMilliSeconds = 200;
+        readonly int timerPeriod = 200;
         private Timer timer1000ms;
         private Timer timer100ms;
         private Topology topology;
@@ -231,7 +231,7 @@ namespace torneTec.HostCoreServer.HWSystem.Frame
             }
             finally
             {
-                this.timer100ms.Change(0, hundredMilliSeconds);
+                this.timer100ms.Change(0, timerPeriod);
             }
         }
 
